@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Pause box state.
+/// </summary>
+public enum PauseBoxState {
+	Stopped,
+	Show,
+	Hide
+}
