@@ -4,6 +4,10 @@ using System.IO;
 using UnityEngine;
 
 public class AdShow {
+	public const string AdShowRevMob = "AdShowRevMob";
+	public const string AdShowUpsight = "AdShowUpsight";
+	public const string AdShowHouse = "AdShowHouse";
+
 	private static AdShowSettings settings;
 	private static AdShowStore selectedStore;
 
@@ -55,6 +59,10 @@ public class AdShow {
 		if (ContentRewarded != null) {
 			ContentRewarded(sender, type, contentName, reward);
 		}
+	}
+
+	public static void Log(string message) {
+		Debug.Log(message);
 	}
 
 	public static AdShowSettings Settings {
@@ -492,7 +500,7 @@ public class AdShow {
 	private static bool IsItShowTime(string contentName){
 		AdShowPlacement placement = AdShow.Settings.FindPlacement(contentName);
 		if(placement != null) {
-			if(placement.IntervalType == AdShowIntervalType.Seconds) {
+			if(placement.IntervalType == AdShowIntervalType.Timer) {
 				Debug.Log("Use Interval Timer");
 				if(ShowTimer.ContainsKey(contentName) == false) {
 					ShowTimer.Add(contentName, DateTime.Now - TimeSpan.FromSeconds(5000));
@@ -864,6 +872,7 @@ public class AdShow {
 								requestedPopups.Remove(contentName);
 							}
 							FireContentFailed (provider, requestedPopup.Content.Type, contentName);
+							PopupPriorityLevel++;
 							Debug.Log ("AdShow.ProviderResponse() - Request new content");
 							RequestContent (contentName, false);
 							break;

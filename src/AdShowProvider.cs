@@ -80,7 +80,7 @@ public abstract class AdShowProvider : MonoBehaviour
 		}
     }
 	
-	private Dictionary<string, string> JsonToDictionary(string json)
+	public static Dictionary<string, string> JsonToDictionary(string json)
 	{
 		Dictionary<string, string> dict = new Dictionary<string, string>();
 		
