@@ -43,3 +43,18 @@ public enum ButtonType {
 	AnimatedOnce,
 	Animated
 }
+
+/// <summary>
+/// Listener of a screen's buttons, on the object named "ButtonListener".
+/// The phone's back key comes as the target "escape".
+/// </summary>
+public abstract class ButtonListener : MonoBehaviour {
+	public abstract void ButtonInitialize(Button button);
+	public abstract void ButtonSelected(string target, int value);
+	
+	void Update() {
+		if(Input.GetKeyDown(KeyCode.Escape)) {
+			ButtonSelected("escape", 0);
+		}
+	}
+}
