@@ -70,7 +70,10 @@ public static class Program {
 				Console.WriteLine("Unknown command: " + line);
 				return;
 		}
-		Engine.Step(FrameTime, keys);
+		// A scene loaded in that frame gets its first frame too, before the next command.
+		if (Engine.Step(FrameTime, keys)) {
+			Engine.Step(FrameTime);
+		}
 	}
 
 	static T Find<T>(Func<T, bool> match) where T : Component {

@@ -188,8 +188,8 @@ namespace UnityEngine {
 			}
 		}
 
-		// One frame: Starts, Updates, coroutines, then a scene that was asked for.
-		public static void Step(float deltaTime, params KeyCode[] keys) {
+		// One frame: Starts, Updates, coroutines, then a scene that was asked for (true when it loaded one).
+		public static bool Step(float deltaTime, params KeyCode[] keys) {
 			Time.deltaTime = deltaTime;
 			keysDown.UnionWith(keys);
 			List<MonoBehaviour> live = Behaviours();
@@ -216,7 +216,9 @@ namespace UnityEngine {
 				string level = pendingLevel;
 				pendingLevel = null;
 				LoadScene(level);
+				return true;
 			}
+			return false;
 		}
 
 		public static void Pause(bool paused) {
