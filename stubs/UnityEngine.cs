@@ -226,10 +226,10 @@ namespace UnityEngine {
 
 		static async Task<string> Fetch(Uri uri) {
 			if (uri.IsFile) {
-				return await File.ReadAllTextAsync(uri.LocalPath);
+				return await File.ReadAllTextAsync(uri.LocalPath).ConfigureAwait(false);
 			}
 			using (HttpClient client = new HttpClient()) {
-				return await client.GetStringAsync(uri);
+				return await client.GetStringAsync(uri).ConfigureAwait(false);
 			}
 		}
 
