@@ -207,6 +207,13 @@ public class GameTests {
 			AdShow.ContentFailed -= failed;
 		}
 
+		string banner = Output(() => {
+			AdShow.HideContent("main_banner");
+			AdShow.ShowContent("main_banner");
+		});
+		Assert.Contains("plugin: HideContent(main_banner)", banner);
+		Assert.Contains("plugin: ShowContent(main_banner, False)", banner);
+
 		string removing = Output(AdShow.RemoveAds);
 		Assert.True(AdShow.IsContentRemoved("main_full"));
 		Assert.True(AdShow.IsContentRemoved("main_banner"));

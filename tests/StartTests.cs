@@ -195,6 +195,25 @@ public class StartTests {
 	}
 
 	[Fact]
+	public void J11ProvidersStartWithTheirSettingsAndFollowTheAppsLife() {
+		string output = Run(Folder(), "pause\nresume\nback\nquit\n");
+		string resumed = output.Substring(output.IndexOf("AdShowAdMob plugin: StartSession()"));
+
+		Assert.Contains("AdShowChartboost plugin: Initialize(chartboost-app-0001, chartboost-signature-0001)", output);
+		Assert.Contains("AdShowUpsight plugin: Initialize(upsight-token-0001, upsight-secret-0001)", output);
+		Assert.Contains("AdShowRevMob plugin: Initialize(True, 100)", output);
+		Assert.Contains("AdShowHouse plugin: Initialize(15, 30)\nAdShowHouse plugin: SetupCloseButton(16 ARGB ints, first 0xFFFFFFFF, 4, 4)", output);
+		Assert.Contains("AdShowHouse plugin: AddInterstitialImage(24 ARGB ints, first 0xFFFFFFFF, 4, 6, market://details?id=com.example.othergame)", output);
+		Assert.Contains("AdShowHouse plugin: AddBannerImage(16 ARGB ints, first 0xFFFFFFFF, 8, 2, market://details?id=com.example.othergame)", output);
+		Assert.Contains("AdShowHouse plugin: AddPopup(market://details?id=com.example.othergame)", output);
+		Assert.Contains("AdShowChartboost plugin: StopSession()", output.Substring(0, output.Length - resumed.Length));
+		Assert.Contains("AdShowAdMob plugin: DestroyContent(main_banner)\nAdShow.RequestContent(main_banner)", resumed);
+		Assert.Contains("AdShowChartboost plugin: StartSession()", resumed);
+		Assert.Contains("AdShowChartboost plugin: BackButtonDown()", resumed);
+		Assert.Contains("AdShowHouse plugin: DestroySession()", resumed);
+	}
+
+	[Fact]
 	public void J10PopupsAndBannersFallBackByPriorityInBothAnswerForms() {
 		string output = Run(Folder(), "send AdShowAdMob Response AdMob-main_full-AdFailed\n"
 			+ "send AdShowAmazon Response {\"provider\":\"Amazon\",\"content\":\"main_full\",\"state\":\"AdFailed\"}\n"
