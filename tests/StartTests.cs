@@ -177,11 +177,14 @@ public class StartTests {
 		string laterAnswer = Prefs(folder);
 		string declined = Folder("int GameRateBoxSessions 10", "string GameRateBoxVersion 1.0", "string GameRateBoxDate " + due);
 		Run(declined, "send GameRateBox Response {\"button\":\"0\"}\n");
+		string never = Folder("int GameRateBoxSessions 10", "string GameRateBoxVersion 1.0", "string GameRateBoxDate " + due);
+		Run(never, "send GameRateBox Response {\"button\":\"2\"}\n");
 
 		Assert.Equal(1, Count(output, "GameRateBox plugin: ShowRateBox(Candy Catch, com.example.candycatch)"));
 		Assert.Contains("string\tGameRateBoxDate\t" + Today, laterAnswer);
 		Assert.Contains("int\tGameRateBoxSessions\t11", laterAnswer);
 		Assert.Contains("string\tGameRateBoxDate\t" + DateTime.Now.AddDays(365).ToString("yyyy-MM-dd"), Prefs(declined));
+		Assert.Contains("string\tGameRateBoxDate\t" + DateTime.Now.AddDays(365).ToString("yyyy-MM-dd"), Prefs(never));
 	}
 
 	[Fact]
