@@ -2,6 +2,7 @@
 // on its command line, then reads commands from standard input, one a line, and runs a frame after
 // each (see README.md).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -48,7 +49,7 @@ public static class Program {
 				}
 				return;
 			case "catch":
-				Candy candy = Engine.Objects.Select(o => o.GetComponent<Candy>()).Where(c => c != null).OrderBy(c => c.transform.position.y).FirstOrDefault();
+				Candy candy = Components<Candy>().OrderBy(c => c.transform.position.y).FirstOrDefault();
 				candy?.SendMessage("OnTriggerEnter2D", GameObject.Find("Ball").GetComponent<Collider2D>());
 				break;
 			case "send":
@@ -76,25 +77,33 @@ public static class Program {
 		}
 	}
 
+	// The components of that type on the current scene's active objects.
+	static IEnumerable<T> Components<T>() where T : Component {
+		return Engine.Objects.Select(o => o.GetComponent<T>()).Where(c => c != null);
+	}
+
 	static T Find<T>(Func<T, bool> match) where T : Component {
-		return Engine.Objects.Select(o => o.GetComponent<T>()).FirstOrDefault(c => c != null && match(c));
+		return Components<T>().FirstOrDefault(match);
 	}
 
 	// What the screen shows, and what the speaker plays.
 	static void Look() {
 		Console.WriteLine("scene: " + Engine.LoadedScene);
 		foreach (GameObject o in Engine.Objects) {
-			if (o.GetComponent<TextMesh>() != null) {
-				Console.WriteLine("text " + o.name + ": " + o.GetComponent<TextMesh>().text);
+			TextMesh text = o.GetComponent<TextMesh>();
+			SpriteRenderer sprite = o.GetComponent<SpriteRenderer>();
+			ProgressBar bar = o.GetComponent<ProgressBar>();
+			if (text != null) {
+				Console.WriteLine("text " + o.name + ": " + text.text);
 			}
-			if (o.GetComponent<SpriteRenderer>()?.sprite != null) {
-				Console.WriteLine("sprite " + o.name + ": " + o.GetComponent<SpriteRenderer>().sprite.name);
+			if (sprite?.sprite != null) {
+				Console.WriteLine("sprite " + o.name + ": " + sprite.sprite.name);
 			}
-			if (o.GetComponent<ProgressBar>() != null) {
-				Console.WriteLine("bar " + o.name + ": " + o.GetComponent<ProgressBar>().Value.ToString(CultureInfo.InvariantCulture));
+			if (bar != null) {
+				Console.WriteLine("bar " + o.name + ": " + bar.Value.ToString(CultureInfo.InvariantCulture));
 			}
 		}
-		Console.WriteLine("buttons: " + string.Join(" ", Engine.Objects.Select(o => o.GetComponent<Button>()).Where(b => b != null).Select(b => b.Target)));
+		Console.WriteLine("buttons: " + string.Join(" ", Components<Button>().Select(b => b.Target)));
 		MusicManager music = MusicManager.Instance;
 		Console.WriteLine("music: " + (music == null ? "none" : music.Volume.ToString(CultureInfo.InvariantCulture) + (music.IsPlaying ? " playing" : " stopped")));
 		Console.WriteLine("sound: " + AudioListener.volume.ToString(CultureInfo.InvariantCulture));
