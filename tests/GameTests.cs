@@ -279,7 +279,8 @@ public class GameTests {
 		File.WriteAllText(file, "uploaded");
 		string text = null;
 		mediation.Upload(new Uri(file).AbsoluteUri, www => text = www.text);
-		for (int i = 0; i < 100 && text == null; i++) {
+		// The read runs on the thread pool, which the parallel start tests may keep busy for a while.
+		for (int i = 0; i < 3000 && text == null; i++) {
 			Thread.Sleep(10);
 			Engine.Step(GameFixture.Frame);
 		}
