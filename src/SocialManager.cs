@@ -218,13 +218,14 @@ public class SocialManager
             PlayerPrefs.SetInt("Achievements", plts);
 
             int fetched = PlayerPrefs.GetInt("AchAtt50");
-            // A report is sent only while the flag is 0, and the callback sets the flag to 1 so
-            // that later calls skip this milestone.
+            // A report is sent only while the flag is 0, and the callback sets the flag to 1 on
+            // success so that later calls skip this milestone; a failed report is sent again.
             if (plts >= 50 && fetched == 0)
             {
                 Social.ReportProgress(achievements[0], 100.0f, (bool success) =>
                 {
-                    PlayerPrefs.SetInt("AchAtt50", 1);
+                    if (success)
+                        PlayerPrefs.SetInt("AchAtt50", 1);
                 });
             }
             fetched = PlayerPrefs.GetInt("AchAtt100");
@@ -232,7 +233,8 @@ public class SocialManager
             {
                 Social.ReportProgress(achievements[1], 100.0f, (bool success) =>
                 {
-                    PlayerPrefs.SetInt("AchAtt100", 1);
+                    if (success)
+                        PlayerPrefs.SetInt("AchAtt100", 1);
                 });
             }
             fetched = PlayerPrefs.GetInt("AchAtt250");
@@ -240,7 +242,8 @@ public class SocialManager
             {
                 Social.ReportProgress(achievements[2], 100.0f, (bool success) =>
                 {
-                    PlayerPrefs.SetInt("AchAtt250", 1);
+                    if (success)
+                        PlayerPrefs.SetInt("AchAtt250", 1);
                 });
             }
             fetched = PlayerPrefs.GetInt("AchAtt500");
@@ -248,7 +251,8 @@ public class SocialManager
             {
                 Social.ReportProgress(achievements[3], 100.0f, (bool success) =>
                 {
-                    PlayerPrefs.SetInt("AchAtt500", 1);
+                    if (success)
+                        PlayerPrefs.SetInt("AchAtt500", 1);
                 });
             }
             // dailyplay
@@ -279,7 +283,8 @@ public class SocialManager
             {
                 Social.ReportProgress(achievements[4], 100.0f, (bool success) =>
                 {
-                    PlayerPrefs.SetInt("AchDay2", 1);
+                    if (success)
+                        PlayerPrefs.SetInt("AchDay2", 1);
                 });
             }
             fetched = PlayerPrefs.GetInt("AchDay5");
@@ -287,7 +292,8 @@ public class SocialManager
             {
                 Social.ReportProgress(achievements[5], 100.0f, (bool success) =>
                 {
-                    PlayerPrefs.SetInt("AchDay5", 1);
+                    if (success)
+                        PlayerPrefs.SetInt("AchDay5", 1);
                 });
             }
             fetched = PlayerPrefs.GetInt("AchDay10");
@@ -295,7 +301,8 @@ public class SocialManager
             {
                 Social.ReportProgress(achievements[6], 100.0f, (bool success) =>
                 {
-                    PlayerPrefs.SetInt("AchDay10", 1);
+                    if (success)
+                        PlayerPrefs.SetInt("AchDay10", 1);
                 });
             }
             fetched = PlayerPrefs.GetInt("AchDay30");
@@ -303,7 +310,8 @@ public class SocialManager
             {
                 Social.ReportProgress(achievements[7], 100.0f, (bool success) =>
                 {
-                    PlayerPrefs.SetInt("AchDay30", 1);
+                    if (success)
+                        PlayerPrefs.SetInt("AchDay30", 1);
                 });
             }
         }

@@ -7,6 +7,7 @@ using System.IO;
 using System.Threading;
 using GooglePlayGames;
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 using Xunit;
 
 public class GameFixture {
@@ -70,6 +71,17 @@ public class GameTests {
 		public override void HideContent(AdShowContent content) { }
 		public override void DestroyContent(AdShowContent content) { }
 		public override bool IsContentReady(AdShowContent content) { return false; }
+	}
+
+	// Signed in, but every report fails, as when the network is down.
+	class OfflinePlatform : ISocialPlatform, ILocalUser {
+		public ILocalUser localUser { get { return this; } }
+		public bool authenticated { get { return true; } }
+		public void Authenticate(Action<bool> callback) { callback(true); }
+		public void ReportScore(long score, string board, Action<bool> callback) { callback(false); }
+		public void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback(false); }
+		public void ShowAchievementsUI() { }
+		public void ShowLeaderboardUI() { }
 	}
 
 	class RejectedProbe : ProbeProvider {
@@ -155,6 +167,11 @@ public class GameTests {
 		Assert.False(signedOutSubmitted);
 		Assert.Contains(("board", 12L), games.Scores);
 
+		// A failed report is sent again at the next update.
+		PlayerPrefs.SetInt("Achievements", 49);
+		Social.Active = new OfflinePlatform();
+		social.UpdateAchievements();
+		Social.Active = games;
 		PlayerPrefs.SetInt("Achievements", 49);
 		PlayerPrefs.SetInt("AchDateCount", 1);
 		PlayerPrefs.SetString("AchDate", "2000-01-01");
