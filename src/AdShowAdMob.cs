@@ -18,7 +18,7 @@ public class AdShowAdMob : AdShowProvider
 		{ get { return "1.0"; } }
     
     public override string[] RequiredFrameworks
-        { get { return new string[] { "SystemConfiguration.framework", "StoreKit.framework", "AdSupport.framework", "CoreTelephoney.framework", "MessageUI.framework" }; } }
+        { get { return new string[] { "SystemConfiguration.framework", "StoreKit.framework", "AdSupport.framework", "CoreTelephony.framework", "MessageUI.framework" }; } }
 	public override string[] OptionalFrameworks
         { get { return null; } }
 	

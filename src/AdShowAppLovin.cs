@@ -18,7 +18,7 @@ public class AdShowAppLovin : AdShowProvider
 	
 	public override string[] RequiredFrameworks
         { get { return new string[] { "AVFoundation.framework", "SystemConfiguration.framework", "AdSupport.framework", "MediaPlayer.framework", 
-                                      "CoreGraphics.framework", "CoreTelephony.framework", "CoreMedia.framework", "UIKIt.framework" }; } }
+                                      "CoreGraphics.framework", "CoreTelephony.framework", "CoreMedia.framework", "UIKit.framework" }; } }
 	public override string[] OptionalFrameworks
         { get { return null; } }
 	
