@@ -50,10 +50,9 @@ public class AdShowAdMob : AdShowProvider
 	
 	public override void RequestContent(AdShowContent content)
 	{
-		Debug.Log(ProviderName + ".RequestContent() " + content.ContentName);
-		
 		if(content != null)
 		{
+			Debug.Log(ProviderName + ".RequestContent() " + content.ContentName);
 			if(jo != null)
 			{
 				Debug.Log("Request Content: " + content.Type + " " + content.BannerSize + " " + content.BannerLocation);

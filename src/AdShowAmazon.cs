@@ -49,10 +49,9 @@ public class AdShowAmazon : AdShowProvider
 	
 	public override void RequestContent(AdShowContent content)
 	{
-		Debug.Log(ProviderName + ".RequestContent() " + content.ContentName);
-		
 		if(content != null)
 		{
+			Debug.Log(ProviderName + ".RequestContent() " + content.ContentName);
 			if(jo != null)
 			{
 				Debug.Log("Request Content: " + content.Type + " " + content.BannerSize + " " + content.BannerLocation);

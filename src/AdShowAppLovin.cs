@@ -40,10 +40,9 @@ public class AdShowAppLovin : AdShowProvider
 	
 	public override void RequestContent(AdShowContent content)
 	{
-		Debug.Log(ProviderName + ".RequestContent() " + content.ContentName);
-		
 		if(content != null)
 		{
+			Debug.Log(ProviderName + ".RequestContent() " + content.ContentName);
 			if(jo != null)
 			{
 				jo.Call("RequestContent", content.ContentName, content.PlacementId, 

@@ -51,10 +51,9 @@ public class AdShowChartboost : AdShowProvider
 	
 	public override void RequestContent(AdShowContent content)
 	{
-		Debug.Log(ProviderName + ".RequestContent() " + content.ContentName);
-		
 		if(content != null)
 		{
+			Debug.Log(ProviderName + ".RequestContent() " + content.ContentName);
 			if(jo != null)
 			{
 				Debug.Log("Call RequestContent()");
@@ -70,10 +69,9 @@ public class AdShowChartboost : AdShowProvider
 	
 	public override void ShowContent(AdShowContent content)
 	{
-		Debug.Log(ProviderName + ".ShowContent()" + content.ContentName);
-		
 		if(content != null)
 		{
+			Debug.Log(ProviderName + ".ShowContent()" + content.ContentName);
 			if(jo != null)
 			{
 				jo.Call("ShowContent", content.ContentName, false);
@@ -83,10 +81,9 @@ public class AdShowChartboost : AdShowProvider
 	
 	public override void HideContent(AdShowContent content)
 	{
-		Debug.Log(ProviderName + ".HideContent()" + content.ContentName);
-		
 		if(content != null)
 		{
+			Debug.Log(ProviderName + ".HideContent()" + content.ContentName);
 			if(jo != null)
 			{
 				jo.Call("HideContent", content.ContentName);
@@ -96,10 +93,9 @@ public class AdShowChartboost : AdShowProvider
 	
 	public override void DestroyContent(AdShowContent content)
 	{
-		Debug.Log(ProviderName + ".DestroyContent()" + content.ContentName);
-		
 		if(content != null)
 		{
+			Debug.Log(ProviderName + ".DestroyContent()" + content.ContentName);
 			if(jo != null)
 			{
 				jo.Call("DestroyContent", content.ContentName);

@@ -202,10 +202,10 @@ public class AdShowHouse : AdShowProvider {
 
     #region AdShowProvider
     public override void RequestContent(AdShowContent content) {
-        Debug.Log(ProviderName + ".RequestContent() " + content.ContentName);
         Debug.Log("AdShowHouse.RequestContent");
 
         if (content != null && jo != null) {
+            Debug.Log(ProviderName + ".RequestContent() " + content.ContentName);
             Debug.Log("Request Content: " + content.Type + " " + content.BannerSize + " " + content.BannerLocation);
             // Enums are cast to int so they cross to Java as plain integers. Later show, hide,
             // destroy and readiness calls pass only the content name, so that name identifies the

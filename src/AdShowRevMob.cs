@@ -82,9 +82,8 @@ public class AdShowRevMob : AdShowProvider {
 
     #region AdShowProvider
     public override void RequestContent(AdShowContent content) {
-        Debug.Log(ProviderName + ".RequestContent() " + content.ContentName);
-
         if (content != null && jo != null) {
+            Debug.Log(ProviderName + ".RequestContent() " + content.ContentName);
             // Enums are cast to int for the Java call, and later calls identify the content only
             // by its name.
             jo.Call("RequestContent", content.ContentName, content.PlacementId, (int)content.Type, (int)content.BannerSize, (int)content.BannerLocation);

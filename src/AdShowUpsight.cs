@@ -86,9 +86,8 @@ public class AdShowUpsight : AdShowProvider {
 
     #region AdShowProvider
     public override void RequestContent(AdShowContent content) {
-        Debug.Log(ProviderName + ".RequestContent() " + content.ContentName);
-
         if (content != null && jo != null) {
+            Debug.Log(ProviderName + ".RequestContent() " + content.ContentName);
             jo.Call("RequestContent", content.ContentName, content.PlacementId, (int)content.Type, (int)content.BannerSize, (int)content.BannerLocation);
         }
     }
