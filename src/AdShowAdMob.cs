@@ -30,6 +30,10 @@ public class AdShowAdMob : AdShowProvider
     public override void Initialize()
     {
         base.Initialize();
+		if(AdShow.Providers.ContainsValue(this) == false)
+		{
+			return;
+		}
 		
 		jo = new AndroidJavaObject("com.syderix.AdShowAdMob.AdShowAdMob");
 		if(jo != null)

@@ -29,6 +29,10 @@ public class AdShowAmazon : AdShowProvider
     public override void Initialize()
     {
         base.Initialize();
+		if(AdShow.Providers.ContainsValue(this) == false)
+		{
+			return;
+		}
 		
 		jo = new AndroidJavaObject("com.syderix.AdShowAmazon.AdShowAmazon");
 		if(jo != null)

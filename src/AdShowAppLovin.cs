@@ -30,6 +30,10 @@ public class AdShowAppLovin : AdShowProvider
     public override void Initialize()
     {
         base.Initialize();
+		if(AdShow.Providers.ContainsValue(this) == false)
+		{
+			return;
+		}
 		
 		jo = new AndroidJavaObject("com.syderix.AdShowAppLovin.AdShowAppLovin");
 		if(jo != null)

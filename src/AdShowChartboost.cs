@@ -31,6 +31,10 @@ public class AdShowChartboost : AdShowProvider
     public override void Initialize()
     {
         base.Initialize();
+		if(AdShow.Providers.ContainsValue(this) == false)
+		{
+			return;
+		}
 		
 		AdShowProviderSettings settings = AdShow.SelectedStore.FindSettings(this.ProviderName);
 		

@@ -62,6 +62,9 @@ public class AdShowHouse : AdShowProvider {
 
     public override void Initialize() {
         base.Initialize();
+        if (AdShow.Providers.ContainsValue(this) == false) {
+            return;
+        }
         AdShowStore store = AdShow.SelectedStore;
         AdShowProviderSettings settings = store.FindSettings(ProviderName);
         // The plugin object has to exist before SetupCloseButton and SetupAdItems run, because

@@ -63,6 +63,9 @@ public class AdShowRevMob : AdShowProvider {
 
     public override void Initialize() {
         base.Initialize();
+        if (AdShow.Providers.ContainsValue(this) == false) {
+            return;
+        }
 
         AdShowProviderSettings settings = AdShow.SelectedStore.FindSettings(ProviderName);
 

@@ -71,6 +71,9 @@ public class AdShowUpsight : AdShowProvider {
 
     public override void Initialize() {
         base.Initialize();
+        if (AdShow.Providers.ContainsValue(this) == false) {
+            return;
+        }
 
         AdShowProviderSettings settings = AdShow.SelectedStore.FindSettings(ProviderName);
 
