@@ -213,12 +213,12 @@ public class AdShow {
 		case SystemLanguage.Afrikaans:
 			return AdShowRegion.Africa;
 		case SystemLanguage.Arabic:
+		case SystemLanguage.Chinese:
 			return AdShowRegion.Asia;
 		case SystemLanguage.Basque:
 		case SystemLanguage.Belarusian:
 		case SystemLanguage.Bulgarian:
 		case SystemLanguage.Catalan:
-		case SystemLanguage.Chinese:
 		case SystemLanguage.Czech:
 		case SystemLanguage.Danish:
 		case SystemLanguage.Dutch:
@@ -536,7 +536,7 @@ public class AdShow {
 		if (AdsRemoved == false || placement.Removable == false) {
 			switch (placement.PlacementType) {
 			case AdShowPlacementType.Popup:
-				if (IsItShowTime (contentName)) {
+				if (IsContentReady (contentName) && IsItShowTime (contentName)) {
 					Debug.Log ("AdShow.ShowContent - " + contentName);
 					if (requestedPopups.ContainsKey (contentName)) {
 						AdShowContentItem item = requestedPopups [contentName];
@@ -809,6 +809,9 @@ public class AdShow {
 					FireContentFailed(provider, AdShowContentType.Banner, contentName);
 					Debug.Log ("Banner Ad Failed! " + provider.ProviderName);
 					AdShowContentItem request = GetBannerItem(contentName, provider.ProviderName);
+					if (request == null) {
+						break;
+					}
 					request.Responsed = true;
 					if (failedBanners.Contains (request) == false && (bannerState[contentName] == true)) {
 						Debug.Log ("Request next banner");
