@@ -71,8 +71,8 @@ public class GameRateBox : MonoBehaviour {
             jo.Call("Initialize", (int) SelectedStore);
         }
 
-        int s = PlayerPrefs.GetInt("GameRateBoxSessions");
-        PlayerPrefs.SetInt("GameRateBoxSessions", s + 1);
+        int sessions = PlayerPrefs.GetInt("GameRateBoxSessions");
+        PlayerPrefs.SetInt("GameRateBoxSessions", sessions + 1);
     }
 
 	/// <summary>
@@ -81,8 +81,8 @@ public class GameRateBox : MonoBehaviour {
 	/// </summary>
 	void OnApplicationPause(bool paused) {
 		if (!paused) {
-			int s = PlayerPrefs.GetInt("GameRateBoxSessions");
-			PlayerPrefs.SetInt("GameRateBoxSessions", s + 1);
+			int sessions = PlayerPrefs.GetInt("GameRateBoxSessions");
+			PlayerPrefs.SetInt("GameRateBoxSessions", sessions + 1);
 		} else {
 			if(AutomaticOpen) {
 				ShowRateBox();
@@ -190,47 +190,47 @@ public class GameRateBox : MonoBehaviour {
     /// {"button":"1"} yields key button with value 1. A repeated key makes Dictionary.Add throw.
     /// </summary>
     private Dictionary<string, string> JsonToDictionary(string json) {
-        Dictionary<string, string> d = new Dictionary<string, string>();
-        string a = "";
-        string b = "";
-        bool start = false;
+        Dictionary<string, string> dict = new Dictionary<string, string>();
+        string value = "";
+        string key = "";
+        bool quoted = false;
         for (int i = 0; i < json.Length; i++) {
             switch (json[i]) {
                 case '{':
-                    a = "";
-                    b = "";
+                    value = "";
+                    key = "";
                     break;
                 case '}':
-                    if(!start) {
-                        d.Add(b, a);
+                    if(!quoted) {
+                        dict.Add(key, value);
                     }
                     break;
                 case '"':
-                    start = !start;
+                    quoted = !quoted;
                     break;
                 case ',':
-                    if (start) {
-                        a = a + json[i];
+                    if (quoted) {
+                        value = value + json[i];
                     } else {
-                        d.Add(b, a);
-                        a = "";
-                        b = "";
+                        dict.Add(key, value);
+                        value = "";
+                        key = "";
                     }
                     break;
                 case ':':
-                    if(start) {
-                        a = a + json[i];
+                    if(quoted) {
+                        value = value + json[i];
                     } else {
-                        b = a;
-                        a = "";
+                        key = value;
+                        value = "";
                     }
                     break;
                 default:
-                    a += json[i];
+                    value += json[i];
                     break;
             }
         }
-        return d;
+        return dict;
     }
 
 	private void Response(string response) {
