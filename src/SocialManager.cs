@@ -212,15 +212,15 @@ public class SocialManager
         // counts.
         if (Authenticated)
         {
-            // 50, 100, 250, 500 PLTs
-            int plts = PlayerPrefs.GetInt("Achievements");
-            plts++;
-            PlayerPrefs.SetInt("Achievements", plts);
+            // 50, 100, 250, 500 games
+            int games = PlayerPrefs.GetInt("Achievements");
+            games++;
+            PlayerPrefs.SetInt("Achievements", games);
 
-            int fetched = PlayerPrefs.GetInt("AchAtt50");
+            int reported = PlayerPrefs.GetInt("AchAtt50");
             // A report is sent only while the flag is 0, and the callback sets the flag to 1 on
             // success so that later calls skip this milestone; a failed report is sent again.
-            if (plts >= 50 && fetched == 0)
+            if (games >= 50 && reported == 0)
             {
                 Social.ReportProgress(achievements[0], 100.0f, (bool success) =>
                 {
@@ -228,8 +228,8 @@ public class SocialManager
                         PlayerPrefs.SetInt("AchAtt50", 1);
                 });
             }
-            fetched = PlayerPrefs.GetInt("AchAtt100");
-            if (plts >= 100 && fetched == 0)
+            reported = PlayerPrefs.GetInt("AchAtt100");
+            if (games >= 100 && reported == 0)
             {
                 Social.ReportProgress(achievements[1], 100.0f, (bool success) =>
                 {
@@ -237,8 +237,8 @@ public class SocialManager
                         PlayerPrefs.SetInt("AchAtt100", 1);
                 });
             }
-            fetched = PlayerPrefs.GetInt("AchAtt250");
-            if (plts >= 250 && fetched == 0)
+            reported = PlayerPrefs.GetInt("AchAtt250");
+            if (games >= 250 && reported == 0)
             {
                 Social.ReportProgress(achievements[2], 100.0f, (bool success) =>
                 {
@@ -246,8 +246,8 @@ public class SocialManager
                         PlayerPrefs.SetInt("AchAtt250", 1);
                 });
             }
-            fetched = PlayerPrefs.GetInt("AchAtt500");
-            if (plts >= 500 && fetched == 0)
+            reported = PlayerPrefs.GetInt("AchAtt500");
+            if (games >= 500 && reported == 0)
             {
                 Social.ReportProgress(achievements[3], 100.0f, (bool success) =>
                 {
@@ -259,11 +259,11 @@ public class SocialManager
             int daycounter = PlayerPrefs.GetInt("AchDateCount");
             // Dates are compared as local calendar-day strings, so several sessions on one day add
             // at most one, and a gap of days does not reset the count.
-            string daytstmp = DateTime.Now.ToString("yyyy-MM-dd");
-            string daytstmppref = PlayerPrefs.GetString("AchDate");
-            if (daytstmppref != null)
+            string today = DateTime.Now.ToString("yyyy-MM-dd");
+            string storedDay = PlayerPrefs.GetString("AchDate");
+            if (storedDay != null)
             {
-                if (daytstmp != daytstmppref)
+                if (today != storedDay)
                 {
                     daycounter++;
                 }
@@ -275,11 +275,11 @@ public class SocialManager
             // Today's date is stored after the comparison so that later calls on the same day do
             // not count again.
             PlayerPrefs.SetInt("AchDateCount", daycounter);
-            PlayerPrefs.SetString("AchDate", daytstmp);
+            PlayerPrefs.SetString("AchDate", today);
 
-            fetched = PlayerPrefs.GetInt("AchDay2");
+            reported = PlayerPrefs.GetInt("AchDay2");
             // Uses the same report-once flag scheme as the games milestones.
-            if (daycounter >= 2 && fetched == 0)
+            if (daycounter >= 2 && reported == 0)
             {
                 Social.ReportProgress(achievements[4], 100.0f, (bool success) =>
                 {
@@ -287,8 +287,8 @@ public class SocialManager
                         PlayerPrefs.SetInt("AchDay2", 1);
                 });
             }
-            fetched = PlayerPrefs.GetInt("AchDay5");
-            if (daycounter >= 5 && fetched == 0)
+            reported = PlayerPrefs.GetInt("AchDay5");
+            if (daycounter >= 5 && reported == 0)
             {
                 Social.ReportProgress(achievements[5], 100.0f, (bool success) =>
                 {
@@ -296,8 +296,8 @@ public class SocialManager
                         PlayerPrefs.SetInt("AchDay5", 1);
                 });
             }
-            fetched = PlayerPrefs.GetInt("AchDay10");
-            if (daycounter >= 10 && fetched == 0)
+            reported = PlayerPrefs.GetInt("AchDay10");
+            if (daycounter >= 10 && reported == 0)
             {
                 Social.ReportProgress(achievements[6], 100.0f, (bool success) =>
                 {
@@ -305,8 +305,8 @@ public class SocialManager
                         PlayerPrefs.SetInt("AchDay10", 1);
                 });
             }
-            fetched = PlayerPrefs.GetInt("AchDay30");
-            if (daycounter >= 30 && fetched == 0)
+            reported = PlayerPrefs.GetInt("AchDay30");
+            if (daycounter >= 30 && reported == 0)
             {
                 Social.ReportProgress(achievements[7], 100.0f, (bool success) =>
                 {
