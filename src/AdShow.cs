@@ -401,7 +401,7 @@ public class AdShow {
 			if (placement.PlacementType == AdShowPlacementType.Popup) {
 				if(requestedPopups.ContainsKey(contentName)){
 					AdShowContentItem item = requestedPopups[contentName];
-					return requestedPopups[contentName].Provider.IsContentReady(item.Content);
+					return item.Provider.IsContentReady(item.Content);
 				}
 				
 			}
@@ -434,13 +434,11 @@ public class AdShow {
 			}
 			if(clearCache == true) {
 				PopupPriorityLevel = 0;
-				List<AdShowContentItem> caches = contentCaches[contentName];
-				caches.Clear();
+				contentCaches[contentName].Clear();
 			}
 			
 			// Request!
-			AdShowPlacementType type = placement.PlacementType;
-			switch (type) {
+			switch (placement.PlacementType) {
 			case AdShowPlacementType.Popup:
 				AdShowContentItem popupItem = null;
 				if (placement.PriorityType == AdShowPriorityType.Percentage) {
@@ -521,7 +519,7 @@ public class AdShow {
 				int v = counter % (placement.Interval + 1);
 				ShowCounter[contentName] = counter + 1;
 				Debug.Log("Count: " + counter.ToString() + " Interval: " + placement.Interval.ToString() + " Value: " + v.ToString());
-				if(counter % (placement.Interval + 1) == 0) {
+				if(v == 0) {
 					return true;
 				}
 			}
@@ -639,35 +637,34 @@ public class AdShow {
 	private static AdShowContentItem RandomContentItem(string contentName){
 		Debug.Log("RandomContentItem");
 		if(popupItems.ContainsKey(contentName)){
-			List<AdShowContentItem> tmp = new List<AdShowContentItem>(popupItems[contentName]);
+			List<AdShowContentItem> candidates = new List<AdShowContentItem>(popupItems[contentName]);
 			if(contentCaches.ContainsKey(contentName)){
 				List<AdShowContentItem> caches = contentCaches[contentName];
 				foreach(AdShowContentItem item in caches) {
-					if(tmp.Contains(item)){
-						tmp.Remove(item);
+					if(candidates.Contains(item)){
+						candidates.Remove(item);
 					}
 				}
 			}
-			if(tmp.Count > 0){
+			if(candidates.Count > 0){
 				
 				
-				int[] values = new int[tmp.Count + 1];
+				int[] values = new int[candidates.Count + 1];
 				values[0] = 0;
-				for(int i = 0; i < tmp.Count; i++) {
-					values[i + 1] = values[i] + tmp[i].Content.Percentage;
+				for(int i = 0; i < candidates.Count; i++) {
+					values[i + 1] = values[i] + candidates[i].Content.Percentage;
 				}
 				
-				if(values[tmp.Count] > 0) {
-					int value = UnityEngine.Random.Range(0, 9999) % values[tmp.Count];
-					for(int i = 0; i < tmp.Count; i++) {
-						Debug.Log (tmp[i].Provider.ProviderName + " Range: " + values[i].ToString() + " - " + values[i +1].ToString());
+				if(values[candidates.Count] > 0) {
+					int value = UnityEngine.Random.Range(0, 9999) % values[candidates.Count];
+					for(int i = 0; i < candidates.Count; i++) {
+						Debug.Log (candidates[i].Provider.ProviderName + " Range: " + values[i].ToString() + " - " + values[i +1].ToString());
 						if(value >= values[i] && value < values[i + 1] && (values[i + 1] - values[i]) > 0) {
-							Debug.Log("Choice: " + tmp[i].Provider.ProviderName);
+							Debug.Log("Choice: " + candidates[i].Provider.ProviderName);
 							if(contentCaches.ContainsKey(contentName)) {
-								List<AdShowContentItem> caches = contentCaches[contentName];
-								caches.Add(tmp[i]);
+								contentCaches[contentName].Add(candidates[i]);
 							}
-							return tmp[i];
+							return candidates[i];
 						}
 					}
 				}
@@ -776,8 +773,7 @@ public class AdShow {
 						RequestContent(contentName, true);
 						break;
 					case "AdRewarded":
-						string rewardScore = details["reward"];
-						int score = int.Parse(rewardScore);
+						int score = int.Parse(details["reward"]);
 						FireContentRewarded(provider, requestedPopup.Content.Type, contentName, score);
 						break;
 					}
