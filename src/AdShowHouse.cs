@@ -73,10 +73,7 @@ public class AdShowHouse : AdShowProvider {
         // Without settings data the native Initialize is skipped and SetupAdItems loads nothing,
         // but the close button is still sent.
         if (jo != null && settings.Data != null) {
-            AdShowData data = settings.Data;
-            int sizePercentage = data.SizePercentage;
-            int refreshRate = data.RefreshRate;
-            jo.Call("Initialize", sizePercentage, refreshRate);
+            jo.Call("Initialize", settings.Data.SizePercentage, settings.Data.RefreshRate);
         }
         SetupCloseButton();
         SetupAdItems();
@@ -92,7 +89,7 @@ public class AdShowHouse : AdShowProvider {
 
         for (int i = 0;i < colors.Length;i++) {
             int R = colors[i].r, G = colors[i].g, B = colors[i].b, A = colors[i].a;
-            texture[i] = ((A << 24)) | (R << 16) | (G << 8) | (B);
+            texture[i] = (A << 24) | (R << 16) | (G << 8) | (B);
         }
 
         return texture;
@@ -107,7 +104,7 @@ public class AdShowHouse : AdShowProvider {
 
         for (int i = 0;i < colors.Length;i++) {
             int R = colors[i].r, G = colors[i].g, B = colors[i].b, A = colors[i].a;
-            texture[i] = ((A << 24)) | (B << 16) | (G << 8) | (R);
+            texture[i] = (A << 24) | (B << 16) | (G << 8) | (R);
         }
 
         return texture;
