@@ -158,8 +158,7 @@ public class GameRateBox : MonoBehaviour {
 		} else {
             // Dates are stored without a time, so a parsed date means midnight. A stored value
             // that fails to parse leaves firstPlay at now.
-            string formattedDate = now.ToString("yyyy-MM-dd");
-			PlayerPrefs.SetString("GameRateBoxDate", formattedDate);
+			PlayerPrefs.SetString("GameRateBoxDate", now.ToString("yyyy-MM-dd"));
 		}
 
 		TimeSpan elapsed = now - firstPlay;
@@ -170,8 +169,7 @@ public class GameRateBox : MonoBehaviour {
 		// With HowManyDays 2 and HowManySessions 10, a date two days back and 10 sessions pass.
 		// The date is then reset to today, so the next prompt needs another two days.
 		if (elapsed.TotalDays >= HowManyDays && sessions >= HowManySessions) {
-            string formattedDate = now.ToString("yyyy-MM-dd");
-            PlayerPrefs.SetString("GameRateBoxDate", formattedDate);
+            PlayerPrefs.SetString("GameRateBoxDate", now.ToString("yyyy-MM-dd"));
 			return true;
 		}
 
@@ -247,18 +245,15 @@ public class GameRateBox : MonoBehaviour {
 				// prompt appears for about 365 plus HowManyDays days.
 				var time = DateTime.Now + TimeSpan.FromDays(365);
 				Debug.Log("Set Date: " + time.ToString());
-                string formattedDate = time.ToString("yyyy-MM-dd");
-				PlayerPrefs.SetString("GameRateBoxDate", formattedDate);
+				PlayerPrefs.SetString("GameRateBoxDate", time.ToString("yyyy-MM-dd"));
 			} else if(button == "1") {
 				// Lets the day check pass HowOftenDays from now. For example, HowOftenDays 5 and
 				// HowManyDays 2 set the date three days ahead.
 				var time = DateTime.Now + TimeSpan.FromDays(HowOftenDays - HowManyDays);
-                string formattedDate = time.ToString("yyyy-MM-dd");
-                PlayerPrefs.SetString("GameRateBoxDate", formattedDate);
+                PlayerPrefs.SetString("GameRateBoxDate", time.ToString("yyyy-MM-dd"));
 			} else if(button == "2") {
 				var time = DateTime.Now + TimeSpan.FromDays(365);
-                string formattedDate = time.ToString("yyyy-MM-dd");
-                PlayerPrefs.SetString("GameRateBoxDate", formattedDate);
+                PlayerPrefs.SetString("GameRateBoxDate", time.ToString("yyyy-MM-dd"));
 			}
 		}
 
