@@ -87,7 +87,7 @@ public abstract class AdShowProvider : MonoBehaviour
 		string value = string.Empty;
 		string key = string.Empty;
 		int i = 0;
-		bool q = false;
+		bool quoted = false;
 		
 		for(; i < json.Length; i++)
 		{
@@ -103,7 +103,7 @@ public abstract class AdShowProvider : MonoBehaviour
 				
 				case '}':
 				{
-					if(!q)
+					if(!quoted)
 					{
 						dict.Add(key, value);
 					}
@@ -113,13 +113,13 @@ public abstract class AdShowProvider : MonoBehaviour
 				
 				case '"':
 				{
-					q = !q;
+					quoted = !quoted;
 					break;
 				}
 				
 				case ',':
 				{
-					if(q)
+					if(quoted)
 					{
 						value += json[i];
 					}
@@ -136,7 +136,7 @@ public abstract class AdShowProvider : MonoBehaviour
 				
 				case ':':
 				{
-					if(q)
+					if(quoted)
 					{
 						value += json[i];
 					}
