@@ -128,8 +128,8 @@ public class MusicManager : MonoBehaviour {
 	/// </param>
 	public void FadeStop(float fadeTime = 0.5f) {
 		fadeStopVolume = Volume;
-		GameObject tmp = Instantiate(Resources.Load("MusicFade"), Vector3.zero, Quaternion.identity) as GameObject;
-		MusicFade fade = tmp.GetComponent<MusicFade>();
+		GameObject fadeObject = Instantiate(Resources.Load("MusicFade"), Vector3.zero, Quaternion.identity) as GameObject;
+		MusicFade fade = fadeObject.GetComponent<MusicFade>();
 		fade.Stop(fadeTime);
 	}
 	
@@ -140,8 +140,8 @@ public class MusicManager : MonoBehaviour {
 	/// Fade time.
 	/// </param>
 	public void FadePlay(float fadeTime = 0.5f) {
-		GameObject tmp = Instantiate(Resources.Load("MusicFade"), Vector3.zero, Quaternion.identity) as GameObject;
-		MusicFade fade = tmp.GetComponent<MusicFade>();
+		GameObject fadeObject = Instantiate(Resources.Load("MusicFade"), Vector3.zero, Quaternion.identity) as GameObject;
+		MusicFade fade = fadeObject.GetComponent<MusicFade>();
 		fade.Play(fadeStopVolume, fadeTime);
 	}
 }
